@@ -1,0 +1,109 @@
+using UnityEngine;
+
+public class RectUtil : MonoBehaviour {
+
+	public UnityEngine.UI.Slider revealBar;
+
+    public TextAsset[] tekstureRegular;
+    public TextAsset[] textureLokal;
+
+    private Texture2D texturei;
+
+    private void Start() {
+
+        texturei = new Texture2D(Screen.width*512/800, Screen.width * 512 / 80);
+
+        if (GameManager.typeSoal == "regular" && ScratchTexture.textureRegular[GameManager.pack] != null) {
+            texturei = ScratchTexture.textureRegular[GameManager.pack];
+            GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
+        } else if (GameManager.typeSoal == "local" && ScratchTexture.textureLocal[GameManager.pack] != null) {
+            texturei = ScratchTexture.textureLocal[GameManager.pack];
+            GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
+        } else if (!PlayerPrefsX.GetBool("lastOpenTilei" + GameManager.typeSoal + GameManager.pack, true)) {
+            TextAsset t = Resources.Load("ScrathedPic" + GameManager.typeSoal + GameManager.pack + ".png") as TextAsset;
+
+            if (t == null) {
+                LoadDefault();
+            } else {
+                texturei.LoadImage(t.bytes);
+            }
+            GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
+        } else {
+            LoadDefault();
+        }
+
+        //scale the texture
+        TextureScale.Bilinear(texturei, Screen.width * 512/ 800, Screen.width * 512 / 800);
+
+        DataManager.maxReveal = texturei.width * texturei.height*30/100;
+        DataManager.aditionalReveal = texturei.width * texturei.height * 5 / 100;
+    }
+
+    public void LoadDefault() {
+        TextAsset newTex = Resources.Load("scratch.png") as TextAsset;
+
+        texturei.LoadImage(newTex.bytes);
+        GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
+    }
+
+	void Update () {
+        
+        revealBar.value = 1f-(float)DataManager.currentReveal / (float)DataManager.maxReveal;
+
+		foreach (Touch touch in Input.touches) {
+			HandleTouch(touch.fingerId, Camera.main.ScreenToWorldPoint(touch.position), touch.phase);
+		}
+
+		if (Input.touchCount == 0) {
+			if (Input.GetMouseButtonDown(0)) {
+				HandleTouch (10, Camera.main.ScreenToWorldPoint(Input.mousePosition), TouchPhase.Began);
+			}
+			if (Input.GetMouseButton(0)) {
+				HandleTouch(10, Camera.main.ScreenToWorldPoint(Input.mousePosition), TouchPhase.Moved);
+			}
+			if (Input.GetMouseButtonUp(0)) {
+				HandleTouch(10, Camera.main.ScreenToWorldPoint(Input.mousePosition), TouchPhase.Ended);
+			}
+		}
+    }
+
+    private void HandleTouch(int touchFingerId, Vector3 touchPosition, TouchPhase touchPhase) {
+
+		switch (touchPhase) {
+            case TouchPhase.Began:
+                break;
+
+            case TouchPhase.Moved:
+                Vector2 posTouch = Camera.main.WorldToScreenPoint(touchPosition);
+                Vector2 COI = Camera.main.WorldToScreenPoint(transform.position);
+                if (GetComponent<Collider2D>().OverlapPoint(posTouch) &&DataManager.currentReveal<DataManager.maxReveal) {
+
+                    Color col = new Color(0, 0, 0, 0);  // to destroy the image
+
+                    int posX = (int)posTouch.x - (Screen.width - texturei.width) / 2;   //tengah
+                    int posY = (int)posTouch.y - ((Screen.height - texturei.height) / 2 +(Screen.height*152/1280));      //tengah+
+                    int size = texturei.width *20/512;
+
+                    for (int x = size * -1; x < size; x++) {
+                        for (int y = -1 * size; y < size; y++) {
+                            //check if currently blank or not
+                            Color temptex = texturei.GetPixel(posX + y, posY + x);
+                            if (temptex != col) {
+                                DataManager.currentReveal++;
+                            }
+                            
+                            texturei.SetPixel(posX + y, posY + x, col);
+                        }
+                    }
+                    texturei.Apply();
+                }
+                break;
+
+            case TouchPhase.Ended:
+                break;
+            default:
+                break;
+        }
+    }
+
+}

@@ -239,22 +239,25 @@ public class JobTests {
 		Assert.Equal(0, DataManager.currentReveal);
 		Assert.Equal(1, ((Texture2D)Find<GameManager>().scratchedTexture.texture).GetPixel(300 - 144, 700 - 536).a);
 		PlayerPrefs.SetInt("regular0leveli", 9);
-		Run("click Back", "click Pack");
-		var shown = Run("click Skip", "click Yes", "show");
-		Assert.Contains("Coins: +0\nNote: level already passed", shown);
+		Run("click Back", "click Pack", "show", "click Skip", "click Yes");
 		Assert.True(PlayerPrefsX.GetBool("regular0selesaii"));
 		Assert.Contains("Message: level 1 complete", Run("wait 4.2", "show"));
+		Run("click OK", "click Pack", "show");
+		Assert.Equal("NARUTO", DataManager.answer);
+		Assert.Contains("Coins: +0\nNote: level already passed", Run("click Skip", "click Yes", "show"));
 	}
 
 	[Fact]
 	public void BackKeepsTheScratchedCover() {
+		string kept = Application.dataPath + "/Resources/ScrathedPicregular1.png.bytes";
+		File.Delete(kept);
 		OpenGame("Pack(Clone) 1");
 		Run("drag 300 700 500 700");
 		int revealed = DataManager.currentReveal;
 		var cover = Find<GameManager>().scratchedTexture.texture;
 		Run("click Back");
 		Assert.Equal(1, Application.loadedLevel);
-		Assert.True(File.Exists(Application.dataPath + "/Resources/ScrathedPicregular1.png.bytes"));
+		Assert.True(File.Exists(kept));
 		Run("click Pack(Clone) 1", "show");
 		Assert.Same(cover, Find<GameManager>().scratchedTexture.texture);
 		Assert.Equal(revealed, DataManager.currentReveal);

@@ -235,12 +235,18 @@ namespace UnityEngine {
 		}
 	}
 
-	// Kept in the file "prefs" in persistentDataPath, a key and its value a line.
+	// Kept in the file "prefs" in persistentDataPath, a key and its value a line; read once for each folder.
 	public static class PlayerPrefs {
 		static string file => Path.Combine(Application.persistentDataPath, "prefs");
+		static string readFrom;
+		static Dictionary<string, string> prefs;
 
 		static Dictionary<string, string> Read() {
-			return File.Exists(file) ? File.ReadLines(file).Select(l => l.Split('\t')).ToDictionary(a => a[0], a => a[1]) : new Dictionary<string, string>();
+			if (readFrom != file) {
+				prefs = File.Exists(file) ? File.ReadLines(file).Select(l => l.Split('\t')).ToDictionary(a => a[0], a => a[1]) : new Dictionary<string, string>();
+				readFrom = file;
+			}
+			return prefs;
 		}
 
 		static void Write(string key, object value) {

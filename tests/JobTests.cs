@@ -89,7 +89,7 @@ public class JobTests {
 		var shown = Run("wait 1", "show");
 		Assert.Contains("Message: Question sent", shown);
 		Assert.DoesNotContain("Submit", shown);
-		Assert.Contains("judul=Naruto&character=Naruto Uzumaki", File.ReadAllText(Path.Combine(server, "submitted.txt")));
+		Assert.Contains("judul=Naruto&character=Naruto Uzumaki&link=Anime", File.ReadAllText(Path.Combine(server, "submitted.txt")));
 		Assert.Contains("nama: \n", Run("click OK", "click Create", "show"));
 		ServerDown();
 		Assert.Contains("Question failed to send", Run("type nama Goku", "type judul Dragon Ball", "click Submit", "wait 1", "show"));

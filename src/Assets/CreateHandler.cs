@@ -59,6 +59,7 @@ public class CreateHandler : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		form.AddField("judul",judul);
 		form.AddField("character",nama);
+		form.AddField("link",ling);
 
 		WWW www = new WWW("http://quizstudio.example/area51/telu/simpanAnime.php",form);
 		yield return www;

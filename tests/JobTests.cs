@@ -109,12 +109,16 @@ public class JobTests {
 
 	[Fact]
 	public void DownloadingNewQuestionFiles() {
-		Serve();
+		string server = Serve();
 		Start(0);
 		Assert.Contains("download [button]", Run("wait 1", "show"));
 		Assert.Contains("text: Download gagal,\\nmau ulang?", Run("click download", "click Cancel", "show"));
-		var shown = Run("wait 1", "click download", "wait 1", "show");
-		Assert.Contains("text: Downloading...\\n100%(2/2)", shown);
+		File.Move(Path.Combine(server, "soal2.xml"), Path.Combine(server, "later.xml"));
+		Assert.Contains("text: Download gagal,\\nmau ulang?", Run("wait 1", "click download", "wait 1", "show"));
+		Assert.False(File.Exists(Path.Combine(prefs, "soal", "soal2.xml")));
+		File.Move(Path.Combine(server, "later.xml"), Path.Combine(server, "soal2.xml"));
+		var shown = Run("click download", "wait 1", "show");
+		Assert.Contains("text: Downloading...\\n100%(1/1)", shown);
 		Assert.Contains("okText: OK", shown);
 		Assert.True(File.Exists(Path.Combine(prefs, "soal", "soal2.xml")));
 		Assert.DoesNotContain("okText", Run("click OK", "show"));

@@ -107,6 +107,13 @@ public class Download : MonoBehaviour {
 				yield return null;
 			}
 			popUp.transform.FindChild("text").GetComponent<TextMesh>().text = "Downloading...\n"+www.progress.ToString("0.0%")+"("+(totDownloaded-listDownload.Count)+"/"+totDownloaded+")";	
+			if(www.error != null){
+				downloadGO.SetActive(true);
+				popUp.SetActive(false);
+				downloadGO.transform.FindChild("text").GetComponent<TextMesh>().text = "Download gagal,\nmau ulang?";
+				cancel = true;
+				yield break;
+			}
 			File.WriteAllBytes(Application.persistentDataPath+"/soal/"+file,www.bytes);
 			listDownload.RemoveAt(0);
 		}

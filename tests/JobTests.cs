@@ -243,7 +243,7 @@ public class JobTests {
 		Assert.Equal(0, DataManager.currentReveal);
 		Assert.Equal(1, ((Texture2D)Find<GameManager>().scratchedTexture.texture).GetPixel(300 - 144, 700 - 536).a);
 		PlayerPrefs.SetInt("regular0leveli", 9);
-		Run("click Back", "click Pack", "show", "click Skip", "click Yes");
+		Assert.DoesNotContain("already passed", Run("click Back", "click Pack", "show", "click Skip", "click Yes", "show"));
 		Assert.True(PlayerPrefsX.GetBool("regular0selesaii"));
 		Assert.Contains("Message: level 1 complete", Run("wait 4.2", "show"));
 		Run("click OK", "click Pack", "show");

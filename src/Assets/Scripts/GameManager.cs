@@ -259,10 +259,6 @@ public class GameManager : MonoBehaviour {
 
             PlayerPrefs.SetInt(typeSoal + pack+"leveli", level);
 
-            if (level >= 10) {
-                StartCoroutine(LevelComplete());     
-            }
-
             if (!PlayerPrefsX.GetBool(typeSoal + pack + "selesaii")) {
                 DataManager.CalculateScore();
                 rewardPanel.transform.GetChild(0).GetComponent<Text>().text = "+" + ((DataManager.maxReveal - DataManager.currentReveal) / 500).ToString() + " coins";
@@ -273,6 +269,10 @@ public class GameManager : MonoBehaviour {
                 rewardPanel.transform.GetChild(0).GetComponent<Text>().text = "+0";
                 rewardPanel.transform.GetChild(1).GetComponent<Text>().text = "level already passed";
                 rewardPanel.SetActive(true);
+            }
+
+            if (level >= 10) {
+                StartCoroutine(LevelComplete());     
             }
 
             scratchedTexture.enabled = false;

@@ -253,8 +253,7 @@ public class JobTests {
 
 	[Fact]
 	public void BackKeepsTheScratchedCover() {
-		string kept = Application.dataPath + "/Resources/ScrathedPicregular1.png.bytes";
-		File.Delete(kept);
+		string kept = Path.Combine(prefs, "ScrathedPicregular1.png.bytes");
 		OpenGame("Pack(Clone) 1");
 		Run("drag 300 700 500 700");
 		int revealed = DataManager.currentReveal;

@@ -376,7 +376,7 @@ public class GameManager : MonoBehaviour {
         yield return new WaitForEndOfFrame();
         Texture2D tex = scratchedTexture.texture as Texture2D;
         byte[] bytes = tex.EncodeToPNG();
-        File.WriteAllBytes(Application.dataPath + "//Resources//ScrathedPic"+typeSoal+pack+".png.bytes", bytes);
+        File.WriteAllBytes(Application.persistentDataPath + "//ScrathedPic"+typeSoal+pack+".png.bytes", bytes);
     }
 
     public void ShowCont() {

@@ -20,12 +20,12 @@ public class RectUtil : MonoBehaviour {
             texturei = ScratchTexture.textureLocal[GameManager.pack];
             GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
         } else if (!PlayerPrefsX.GetBool("lastOpenTilei" + GameManager.typeSoal + GameManager.pack, true)) {
-            TextAsset t = Resources.Load("ScrathedPic" + GameManager.typeSoal + GameManager.pack + ".png") as TextAsset;
+            string t = Application.persistentDataPath + "//ScrathedPic" + GameManager.typeSoal + GameManager.pack + ".png.bytes";
 
-            if (t == null) {
+            if (!System.IO.File.Exists(t)) {
                 LoadDefault();
             } else {
-                texturei.LoadImage(t.bytes);
+                texturei.LoadImage(System.IO.File.ReadAllBytes(t));
             }
             GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
         } else {

@@ -114,7 +114,7 @@ public class JobTests {
 		Assert.Contains("download [button]", Run("wait 1", "show"));
 		Assert.Contains("text: Download gagal,\\nmau ulang?", Run("click download", "click Cancel", "show"));
 		File.Move(Path.Combine(server, "soal2.xml"), Path.Combine(server, "later.xml"));
-		Assert.Contains("text: Download gagal,\\nmau ulang?", Run("wait 1", "click download", "wait 1", "show"));
+		Assert.Contains("text: Download gagal,\\nmau ulang?", Run("click download", "wait 1", "show"));
 		Assert.False(File.Exists(Path.Combine(prefs, "soal", "soal2.xml")));
 		File.Move(Path.Combine(server, "later.xml"), Path.Combine(server, "soal2.xml"));
 		var shown = Run("click download", "wait 1", "show");

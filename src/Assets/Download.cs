@@ -26,6 +26,7 @@ public class Download : MonoBehaviour {
 	void cancelButtonAction(){
 		if(popUp.transform.FindChild("ok").FindChild("okText").GetComponent<TextMesh>().text == "Cancel"){
 			cancel = true;
+			StopAllCoroutines();
 			downloadGO.SetActive(true);
 			downloadGO.transform.FindChild("text").GetComponent<TextMesh>().text = "Download gagal,\nmau ulang?";			
 		}else{

@@ -124,6 +124,10 @@ namespace UnityEngine {
 			Engine.Start(this, routine);
 		}
 
+		public void StopAllCoroutines() {
+			Engine.routines.RemoveAll(r => r.owner == this);
+		}
+
 		public static void print(object message) {
 			Console.WriteLine(message);
 		}
@@ -162,7 +166,7 @@ namespace UnityEngine {
 	public static class Engine {
 		internal const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		internal static List<GameObject> objects = new List<GameObject>();
-		static List<(MonoBehaviour owner, IEnumerator routine, int frame)> routines = new List<(MonoBehaviour, IEnumerator, int)>();
+		internal static List<(MonoBehaviour owner, IEnumerator routine, int frame)> routines = new List<(MonoBehaviour, IEnumerator, int)>();
 		static int frame;
 		internal static int? pending;
 		public static Action[] scenes;

@@ -7,48 +7,48 @@ public class RectUtil : MonoBehaviour {
     public TextAsset[] tekstureRegular;
     public TextAsset[] textureLokal;
 
-    private Texture2D texturei;
+    private Texture2D texture;
 
     private void Start() {
 
-        texturei = new Texture2D(Screen.width*512/800, Screen.width * 512 / 80);
+        texture = new Texture2D(Screen.width*512/800, Screen.width * 512 / 80);
 
         if (GameManager.typeSoal == "regular" && ScratchTexture.textureRegular[GameManager.pack] != null) {
-            texturei = ScratchTexture.textureRegular[GameManager.pack];
-            GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
+            texture = ScratchTexture.textureRegular[GameManager.pack];
+            GetComponent<UnityEngine.UI.RawImage>().texture = texture;
         } else if (GameManager.typeSoal == "local" && ScratchTexture.textureLocal[GameManager.pack] != null) {
-            texturei = ScratchTexture.textureLocal[GameManager.pack];
-            GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
+            texture = ScratchTexture.textureLocal[GameManager.pack];
+            GetComponent<UnityEngine.UI.RawImage>().texture = texture;
         } else if (!PlayerPrefsX.GetBool("lastOpenTilei" + GameManager.typeSoal + GameManager.pack, true)) {
             string t = Application.persistentDataPath + "//ScrathedPic" + GameManager.typeSoal + GameManager.pack + ".png.bytes";
 
             if (!System.IO.File.Exists(t)) {
                 LoadDefault();
             } else {
-                texturei.LoadImage(System.IO.File.ReadAllBytes(t));
+                texture.LoadImage(System.IO.File.ReadAllBytes(t));
             }
-            GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
+            GetComponent<UnityEngine.UI.RawImage>().texture = texture;
         } else {
             LoadDefault();
         }
 
         //scale the texture
-        TextureScale.Bilinear(texturei, Screen.width * 512/ 800, Screen.width * 512 / 800);
+        TextureScale.Bilinear(texture, Screen.width * 512/ 800, Screen.width * 512 / 800);
 
-        DataManager.maxReveal = texturei.width * texturei.height*30/100;
-        DataManager.aditionalReveal = texturei.width * texturei.height * 5 / 100;
+        DataManager.maxReveal = texture.width * texture.height*30/100;
+        DataManager.aditionalReveal = texture.width * texture.height * 5 / 100;
     }
 
     public void LoadDefault() {
         TextAsset newTex = Resources.Load("scratch.png") as TextAsset;
 
-        texturei.LoadImage(newTex.bytes);
-        GetComponent<UnityEngine.UI.RawImage>().texture = texturei as Texture;
+        texture.LoadImage(newTex.bytes);
+        GetComponent<UnityEngine.UI.RawImage>().texture = texture;
     }
 
 	void Update () {
         
-        revealBar.value = 1f-(float)DataManager.currentReveal / (float)DataManager.maxReveal;
+        revealBar.value = 1f-(float)DataManager.currentReveal / DataManager.maxReveal;
 
 		foreach (Touch touch in Input.touches) {
 			HandleTouch(touch.fingerId, Camera.main.ScreenToWorldPoint(touch.position), touch.phase);
@@ -75,27 +75,26 @@ public class RectUtil : MonoBehaviour {
 
             case TouchPhase.Moved:
                 Vector2 posTouch = Camera.main.WorldToScreenPoint(touchPosition);
-                Vector2 COI = Camera.main.WorldToScreenPoint(transform.position);
                 if (GetComponent<Collider2D>().OverlapPoint(posTouch) &&DataManager.currentReveal<DataManager.maxReveal) {
 
                     Color col = new Color(0, 0, 0, 0);  // to destroy the image
 
-                    int posX = (int)posTouch.x - (Screen.width - texturei.width) / 2;   //tengah
-                    int posY = (int)posTouch.y - ((Screen.height - texturei.height) / 2 +(Screen.height*152/1280));      //tengah+
-                    int size = texturei.width *20/512;
+                    int posX = (int)posTouch.x - (Screen.width - texture.width) / 2;   //tengah
+                    int posY = (int)posTouch.y - ((Screen.height - texture.height) / 2 +(Screen.height*152/1280));      //tengah+
+                    int size = texture.width *20/512;
 
                     for (int x = size * -1; x < size; x++) {
                         for (int y = -1 * size; y < size; y++) {
                             //check if currently blank or not
-                            Color temptex = texturei.GetPixel(posX + y, posY + x);
-                            if (temptex != col) {
+                            Color pixel = texture.GetPixel(posX + y, posY + x);
+                            if (pixel != col) {
                                 DataManager.currentReveal++;
                             }
                             
-                            texturei.SetPixel(posX + y, posY + x, col);
+                            texture.SetPixel(posX + y, posY + x, col);
                         }
                     }
-                    texturei.Apply();
+                    texture.Apply();
                 }
                 break;
 

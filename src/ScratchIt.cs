@@ -41,11 +41,10 @@ public class ScratchIt : MonoBehaviour {
 			break;
 			
 		case TouchPhase.Moved:
-			LineRenderer lineRenderere; 
-			lineRenderere = GetComponent<LineRenderer>();
+			LineRenderer lineRenderer = GetComponent<LineRenderer>();
 			print("move: "+touchPosition.ToString());
 			if(i<lengthOfLineRenderer){
-				lineRenderere.SetPosition(i, touchPosition); 
+				lineRenderer.SetPosition(i, touchPosition); 
 				i = i+1;
 			}
 			break;

@@ -31,7 +31,6 @@ public class CoverController : MonoBehaviour {
 			case 1:ExitApplication();break;
 			case 2:AddCoinByUnityAds();break;
 		}
-		return;
 	}
 
 	public void ExitApplication(){

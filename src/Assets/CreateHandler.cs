@@ -52,7 +52,6 @@ public class CreateHandler : MonoBehaviour {
 				StartCoroutine(sendServer(nama_char,judul_char,links));
 			}
 		}
-		return;
 	}
 
 	IEnumerator sendServer(string nama, string judul, string ling){

@@ -27,8 +27,7 @@ public class DataManager : MonoBehaviour {
 
 	public static int Coin{
 		get{
-			int gem = PlayerPrefs.GetInt("GEMi",0);
-			return gem;
+			return PlayerPrefs.GetInt("GEMi",0);
 		}
 		set{
 			PlayerPrefs.SetInt("GEMi",value);
@@ -52,7 +51,7 @@ public class DataManager : MonoBehaviour {
 		int height = Screen.height;
 		var tex = new Texture2D( width, height, TextureFormat.RGB24, false );
 		// Read screen contents into the texture
-		tex.ReadPixels(new Rect(0f, 0f, (float)width, (float)height), 0, 0);
+		tex.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
 		tex.Apply();
 		
 		AndroidSocialGate.StartShareIntent("ask friends", "what character is this? please help me to guess it. http://quizstudio.example/animequiz2. \nhttps://play.google.com/store/apps/details?id=com.quizstudio.animequiz2", tex, string.Empty);

@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour {
 
     private GameObject[] LetterBox;
 
-    private DataManager ap;
+    private DataManager dataManager;
 
     private bool shouldChecked;
 
@@ -59,8 +59,8 @@ public class GameManager : MonoBehaviour {
         pack = PlayerPrefs.GetInt("packi", 0);
         level = PlayerPrefs.GetInt(typeSoal + pack+"leveli", 0);
 
-        ap = GetComponent<DataManager>();
-        ap.LoadWordList();
+        dataManager = GetComponent<DataManager>();
+        dataManager.LoadWordList();
 
         progressLevel.value = level / 10f;
         ori = wordMaster.GetComponent<Image>().color;
@@ -437,7 +437,7 @@ public class GameManager : MonoBehaviour {
                 break;
 
             case 3:
-                ap.AddReveal();
+                dataManager.AddReveal();
                 break;
 
             case 4:
@@ -453,7 +453,7 @@ public class GameManager : MonoBehaviour {
     }
 
     void LoadImage() {
-        Texture2D tex = Resources.Load(("picpac/"+typeSoal+"/soal-" + pack + level)) as Texture2D;
+        Texture2D tex = Resources.Load("picpac/"+typeSoal+"/soal-" + pack + level) as Texture2D;
         Rect rect = new Rect(0, 0, tex.width, tex.height);
         mainImage.sprite = Sprite.Create(tex, rect, new Vector2(0, 0), 1);
     }

@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job through the player's own scenes, as a user drives them.
-public class JobTests {
+// Each of the game's tasks through the player's own scenes, as a user drives them.
+public class GameTests {
 	string prefs = Directory.CreateTempSubdirectory().FullName;
 
 	// As a new player process: no cover kept in memory.
